@@ -282,10 +282,10 @@ namespace TordeVik
                     {
                         // These registry values have already had uninstalled apps cleared. A long
                         // press with any app checked launches those apps and shows no overlay.
-                        if(JalmeviaCommon.RegSetting.IsHubsKeyApp1Checked ||
-                        JalmeviaCommon.RegSetting.IsHubsKeyApp2Checked ||
-                        JalmeviaCommon.RegSetting.IsHubsKeyApp3Checked ||
-                        JalmeviaCommon.RegSetting.IsHubsKeyApp4Checked)
+                        if(HpseuCommon.RegSetting.IsHubsKeyApp1Checked ||
+                        HpseuCommon.RegSetting.IsHubsKeyApp2Checked ||
+                        HpseuCommon.RegSetting.IsHubsKeyApp3Checked ||
+                        HpseuCommon.RegSetting.IsHubsKeyApp4Checked)
                         {
                             LaunchCheckedApps();
                             return;
@@ -295,10 +295,10 @@ namespace TordeVik
                     }
                     else
                     {
-                        if (JalmeviaCommon.RegSetting.IsHubsKeyApp1Checked ||
-                        JalmeviaCommon.RegSetting.IsHubsKeyApp2Checked ||
-                        JalmeviaCommon.RegSetting.IsHubsKeyApp3Checked ||
-                        JalmeviaCommon.RegSetting.IsHubsKeyApp4Checked)
+                        if (HpseuCommon.RegSetting.IsHubsKeyApp1Checked ||
+                        HpseuCommon.RegSetting.IsHubsKeyApp2Checked ||
+                        HpseuCommon.RegSetting.IsHubsKeyApp3Checked ||
+                        HpseuCommon.RegSetting.IsHubsKeyApp4Checked)
                         {
                             OsdHubsKeyMode = OsdHubsKeyModes.SmallView;
                         }
@@ -331,7 +331,7 @@ namespace TordeVik
                     }
                     else
                     {
-                        var scale = Convert.ToDouble(pScreen.Bounds.Height) / 1080;
+                        var scale = Convert.ToDouble(pScreen.Bounds.Height) / 1920;
                         ScreenGrid.Width = Convert.ToDouble(pScreen.Bounds.Width) / scale / zoomFactor;
                         ScreenGrid.Height = Convert.ToDouble(1920) / zoomFactor;
                     }
@@ -347,24 +347,24 @@ namespace TordeVik
         }
         private void LoadAppCheckedFromRegToLocal()
         {
-            IsApp1Cheched = JalmeviaCommon.RegSetting.IsHubsKeyApp1Checked;
-            IsApp2Cheched = JalmeviaCommon.RegSetting.IsHubsKeyApp2Checked;
-            IsApp3Cheched = JalmeviaCommon.RegSetting.IsHubsKeyApp3Checked;
-            IsApp4Cheched = JalmeviaCommon.RegSetting.IsHubsKeyApp4Checked;
+            IsApp1Cheched = HpseuCommon.RegSetting.IsHubsKeyApp1Checked;
+            IsApp2Cheched = HpseuCommon.RegSetting.IsHubsKeyApp2Checked;
+            IsApp3Cheched = HpseuCommon.RegSetting.IsHubsKeyApp3Checked;
+            IsApp4Cheched = HpseuCommon.RegSetting.IsHubsKeyApp4Checked;
         }
         private void SaveAppStateFromLocalToReg()
         {
-            JalmeviaCommon.RegSetting.IsHubsKeyApp1Checked = IsApp1Cheched;
-            JalmeviaCommon.RegSetting.IsHubsKeyApp2Checked = IsApp2Cheched;
-            JalmeviaCommon.RegSetting.IsHubsKeyApp3Checked = IsApp3Cheched;
-            JalmeviaCommon.RegSetting.IsHubsKeyApp4Checked = IsApp4Cheched;
+            HpseuCommon.RegSetting.IsHubsKeyApp1Checked = IsApp1Cheched;
+            HpseuCommon.RegSetting.IsHubsKeyApp2Checked = IsApp2Cheched;
+            HpseuCommon.RegSetting.IsHubsKeyApp3Checked = IsApp3Cheched;
+            HpseuCommon.RegSetting.IsHubsKeyApp4Checked = IsApp4Cheched;
         }
         private bool IsAppCheckedDiffWithReg()
         {
-            if (IsApp1Cheched == JalmeviaCommon.RegSetting.IsHubsKeyApp1Checked &&
-                IsApp2Cheched == JalmeviaCommon.RegSetting.IsHubsKeyApp2Checked &&
-                IsApp3Cheched == JalmeviaCommon.RegSetting.IsHubsKeyApp3Checked &&
-                IsApp4Cheched == JalmeviaCommon.RegSetting.IsHubsKeyApp4Checked)
+            if (IsApp1Cheched == HpseuCommon.RegSetting.IsHubsKeyApp1Checked &&
+                IsApp2Cheched == HpseuCommon.RegSetting.IsHubsKeyApp2Checked &&
+                IsApp3Cheched == HpseuCommon.RegSetting.IsHubsKeyApp3Checked &&
+                IsApp4Cheched == HpseuCommon.RegSetting.IsHubsKeyApp4Checked)
                 return false;
             else
                 return true;
@@ -384,25 +384,25 @@ namespace TordeVik
                 // The registry is cleared before the local flag, so when the setter recomputes
                 // IsModified, both sides already agree and a missing app does not count as a user
                 // change.
-                JalmeviaCommon.RegSetting.IsHubsKeyApp1Checked = temp;
+                HpseuCommon.RegSetting.IsHubsKeyApp1Checked = temp;
                 IsApp1Cheched = temp;
             }
             if (!IsApp2Installed)
             {
                 bool temp = false;
-                JalmeviaCommon.RegSetting.IsHubsKeyApp2Checked = temp;
+                HpseuCommon.RegSetting.IsHubsKeyApp2Checked = temp;
                 IsApp2Cheched = temp;
             }
             if (!IsApp3Installed)
             {
                 bool temp = false;
-                JalmeviaCommon.RegSetting.IsHubsKeyApp3Checked = temp;
+                HpseuCommon.RegSetting.IsHubsKeyApp3Checked = temp;
                 IsApp3Cheched = temp;
             }
             if (!IsApp4Installed)
             {
                 bool temp = false;
-                JalmeviaCommon.RegSetting.IsHubsKeyApp4Checked = temp;
+                HpseuCommon.RegSetting.IsHubsKeyApp4Checked = temp;
                 IsApp4Cheched = temp;
             }
 
@@ -470,19 +470,19 @@ namespace TordeVik
 
         private void LaunchCheckedApps()
         {
-            if (JalmeviaCommon.RegSetting.IsHubsKeyApp1Checked)
+            if (HpseuCommon.RegSetting.IsHubsKeyApp1Checked)
             {
                 AppCenter.Launch(AppCenter.HubAppNames.HpCommandCenter);
             }
-            if (JalmeviaCommon.RegSetting.IsHubsKeyApp2Checked)
+            if (HpseuCommon.RegSetting.IsHubsKeyApp2Checked)
             {
                 AppCenter.Launch(AppCenter.HubAppNames.OmenGamingHub);
             }
-            if (JalmeviaCommon.RegSetting.IsHubsKeyApp3Checked)
+            if (HpseuCommon.RegSetting.IsHubsKeyApp3Checked)
             {
                 AppCenter.Launch(AppCenter.HubAppNames.MyHP);
             }
-            if (JalmeviaCommon.RegSetting.IsHubsKeyApp4Checked)
+            if (HpseuCommon.RegSetting.IsHubsKeyApp4Checked)
             {
                 AppCenter.Launch(AppCenter.HubAppNames.Parthenon);
             }

@@ -91,7 +91,7 @@ namespace TordeVik.TaskHandler
                 {
                     // The toast is grouped under ToastTag, and ToastClearPreviousTag is passed
                     // along for that tag.
-                    ToastHelper.ShowToast(this.ToastTitle, this.ToastContent, null, this.ToastImagePath, toastLaunchArg: SysInfoExLaunchArgs.Toast_DoNothing, tagGroupString: this.ToastTag, clearPreviousTag: this.ToastClearPreviousTag);
+                    ToastHelper.ShowToast(this.ToastTitle, this.ToastContent, null, this.ToastImagePath, launchArg: SysInfoExLaunchArgs.Toast_DoNothing, toastTagName: this.ToastTag, clearPreviousTag: this.ToastClearPreviousTag);
 
                     // Returns true once the bytes match, whatever the toast call did.
                     return true;
