@@ -132,11 +132,19 @@ namespace TordeVik
             try
             {
                 DisplayOnOffForMontes.Initilize();
+            }
+            catch (Exception ex)
+            {
+                LogHelper.WriteLog(LogHelper.LogType.ERROR, "Montes display control with exception: " + ex.Message);
+            }
+
+            try
+            {
                 EdnaHandler.Start();
             }
             catch (Exception ex)
             {
-                LogHelper.WriteLog(LogHelper.LogType.ERROR, "Board handlers with exception: " + ex.Message);
+                LogHelper.WriteLog(LogHelper.LogType.ERROR, "Edna keyboard with exception: " + ex.Message);
             }
 
             HPAnalyticHelper.InitAnalyticsSession();
