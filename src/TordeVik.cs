@@ -98,58 +98,36 @@ namespace TordeVik
         public static void Main()
         {
             LogHelper.WriteLog(LogHelper.LogType.INFO, "Start");
-            try
-            {
-                SystemEvents.SessionSwitch += SystemEvents_SessionSwitch;
-            }
-            catch (Exception ex)
-            {
-                LogHelper.WriteLog(LogHelper.LogType.ERROR, "Session switch events with exception: " + ex.Message);
-            }
-
-            try
+            StartPart("Session switch events", () => SystemEvents.SessionSwitch += SystemEvents_SessionSwitch);
+            StartPart("Keyboard listener", () =>
             {
                 keyboardListener = new KeyboardListener();
                 keyboardListener.KeyUp += KeyboardListener_KeyUp;
                 LogHelper.WriteLog(LogHelper.LogType.INFO, "Keyboard listener started");
-            }
-            catch (Exception ex)
-            {
-                LogHelper.WriteLog(LogHelper.LogType.ERROR, "Keyboard listener with exception: " + ex.Message);
-            }
-
-            try
-            {
-                ShowWpfWindows();
-            }
-            catch (Exception ex)
-            {
-                LogHelper.WriteLog(LogHelper.LogType.ERROR, "WPF windows with exception: " + ex.Message);
-            }
-
+            });
+            StartPart("WPF windows", ShowWpfWindows);
             StartBiosEventNotification();
-
-            try
-            {
-                DisplayOnOffForMontes.Initilize();
-            }
-            catch (Exception ex)
-            {
-                LogHelper.WriteLog(LogHelper.LogType.ERROR, "Montes display control with exception: " + ex.Message);
-            }
-
-            try
-            {
-                EdnaHandler.Start();
-            }
-            catch (Exception ex)
-            {
-                LogHelper.WriteLog(LogHelper.LogType.ERROR, "Edna keyboard with exception: " + ex.Message);
-            }
-
+            StartPart("Montes display control", DisplayOnOffForMontes.Initilize);
+            StartPart("Edna keyboard", EdnaHandler.Start);
             HPAnalyticHelper.InitAnalyticsSession();
             LogHelper.WriteLog(LogHelper.LogType.INFO, "Run the hidden window");
             Application.Run(new Form1());
+        }
+
+        /// <summary>
+        /// Runs one step of the start; a step whose Windows part is missing logs its failure and the
+        /// start goes on.
+        /// </summary>
+        private static void StartPart(string part, Action start)
+        {
+            try
+            {
+                start();
+            }
+            catch (Exception ex)
+            {
+                LogHelper.WriteLog(LogHelper.LogType.ERROR, $"{part} with exception: {ex.Message}", "Main");
+            }
         }
 
         /// <summary>
