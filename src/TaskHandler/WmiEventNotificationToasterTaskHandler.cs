@@ -89,9 +89,9 @@ namespace TordeVik.TaskHandler
 
                 if (valid)
                 {
-                    // The toast is grouped under ToastTag, and ToastClearPreviousTag is passed
-                    // along for that tag.
-                    ToastHelper.ShowToast(this.ToastTitle, this.ToastContent, null, this.ToastImagePath, launchArg: SysInfoExLaunchArgs.Toast_DoNothing, toastTagName: this.ToastTag, clearPreviousTag: this.ToastClearPreviousTag);
+                    // The toast carries ToastLaunchArg (do-nothing when none was given), is grouped
+                    // under ToastTag, and ToastClearPreviousTag is passed along for that tag.
+                    ToastHelper.ShowToast(this.ToastTitle, this.ToastContent, null, this.ToastImagePath, launchArg: this.ToastLaunchArg ?? SysInfoExLaunchArgs.Toast_DoNothing, toastTagName: this.ToastTag, clearPreviousTag: this.ToastClearPreviousTag);
 
                     // Returns true once the bytes match, whatever the toast call did.
                     return true;

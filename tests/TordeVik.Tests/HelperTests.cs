@@ -1,7 +1,9 @@
 using System;
+using System.IO;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using TordeVik.TaskHandler;
+using Utility;
 using Xunit;
 
 namespace TordeVik.Tests
@@ -60,12 +62,23 @@ namespace TordeVik.Tests
         }
 
         [Fact]
-        public void ToastPatternIgnoresByte224AndMatchesTheRest()
+        public void ToastPatternIgnoresByte224AndTheToastCarriesItsLaunchArgument()
         {
-            var handler = new WmiEventNotificationToasterTaskHandler(new byte[] { 5, 224, 1 }, toastContent: "pattern");
+            var handler = new WmiEventNotificationToasterTaskHandler(new byte[] { 5, 224, 1 }, toastContent: "pattern", toastLaunchArg: SysInfoExLaunchArgs.Toast_Dismiss);
+            var console = new StringWriter();
+            TextWriter originalConsole = Console.Out;
+            Console.SetOut(console);
+            try
+            {
+                Assert.True(handler.Run(new JObject { ["returnBytes"] = new JArray(5, 9, 1, 7) }));
+                Assert.False(handler.Run(new JObject { ["returnBytes"] = new JArray(5, 9, 2, 7) }));
+            }
+            finally
+            {
+                Console.SetOut(originalConsole);
+            }
 
-            Assert.True(handler.Run(new JObject { ["returnBytes"] = new JArray(5, 9, 1, 7) }));
-            Assert.False(handler.Run(new JObject { ["returnBytes"] = new JArray(5, 9, 2, 7) }));
+            Assert.Contains("launch=\"Toast_Dismiss\"", console.ToString());
         }
 
         [Fact]
