@@ -63,8 +63,15 @@ namespace TordeVik
             manualResetEvent.Set();
             RpcClientResult result = default(RpcClientResult);
             result.Status = WMIServiceErrors.InternalError;
-            result = await Hp.Bridge.Client.SDKs.WMISDK.WMIHelper.UnregisterBiosWmiEventNotificationAsync(0);
-            System.Console.WriteLine(string.Format("WMIHelper.UnregisterBiosWmiEventNotificationAsync() returned (Status:'{0}',Message:'{1}',{2}) ", result.Status, result.Message, result.ToString()));
+            try
+            {
+                result = await Hp.Bridge.Client.SDKs.WMISDK.WMIHelper.UnregisterBiosWmiEventNotificationAsync(0);
+                System.Console.WriteLine(string.Format("WMIHelper.UnregisterBiosWmiEventNotificationAsync() returned (Status:'{0}',Message:'{1}',{2}) ", result.Status, result.Message, result.ToString()));
+            }
+            catch (Exception ex)
+            {
+                LogHelper.WriteLog(LogType.ERROR, "WMIHelper exception: " + ex.ToString());
+            }
         }
     }
 
