@@ -79,11 +79,11 @@ namespace CoreAudioApi
 		/// The audio endpoint device is unplugged. The audio adapter that contains the jack for the endpoint device is
 		/// present and enabled, but the endpoint device is not plugged into the jack.
 		/// </summary>
-		DEVICE_STATE_UNPLUGGED = 0x00000002,
+		DEVICE_STATE_UNPLUGGED = 0x00000008,
 		/// <summary>
-		/// All EDeviceState enumerated constants.
+		/// All device states, the platform's disabled state (0x2) among them.
 		/// </summary>
-		DEVICE_STATEMASK_ALL = 0x00000007
+		DEVICE_STATEMASK_ALL = 0x0000000F
 	}
 
 	/// <summary>
