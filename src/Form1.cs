@@ -267,18 +267,21 @@ namespace TordeVik
                     {
                         lock (lastAppActiveTime)
                         {
-                            lastAppActiveTime = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss.ffff");
+                            string activeTime = lastAppActiveTime = DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss.ffff");
                             // Each activation is stamped and checked after a delay. Only the
                             // latest one survives, so quick window switching gives a single check.
                             // For example, activations at 0 s and 1 s: at 2 s the first stamp no
                             // longer matches lastAppActiveTime and is dropped.
-                            Task.Run(() => { CheckCameraApp(windowHandle, lastAppActiveTime); });
+                            Task.Run(() => { CheckCameraApp(windowHandle, activeTime); });
                         }
                     }
                     else if (ShellEvent == ShellHook.ShellEvents.HSHELL_WINDOWDESTROYED &&
                         WindowsShowedPrivacyCameraOff.Contains(windowHandle))
                     {
-                        WindowsShowedPrivacyCameraOff.Remove(windowHandle);
+                        lock (WindowsShowedPrivacyCameraOff)
+                        {
+                            WindowsShowedPrivacyCameraOff.Remove(windowHandle);
+                        }
                     }
                 }
             }
@@ -318,7 +321,11 @@ namespace TordeVik
                             // The handle is recorded before the OSD is shown, so each window gets
                             // the notice once. WndProc removes it on HSHELL_WINDOWDESTROYED so a
                             // reused handle can trigger again.
-                            WindowsShowedPrivacyCameraOff.Add(windowHandle);
+                            lock (WindowsShowedPrivacyCameraOff)
+                            {
+                                WindowsShowedPrivacyCameraOff.Add(windowHandle);
+                            }
+
                             OsdHelper.SingleInstance.ShowOnDisplay(OSD.PrivacyCameraOff);
                         }
                     }

@@ -103,7 +103,7 @@ namespace TordeVik.TaskHandler
                 // instead of failing in Process.Start.
                 if (valid && RegSetting.AllowShortcutKeyShowSystemInformation && File.Exists(this.Win32ProcessPath))
                 {
-                    Process.Start(this.Win32ProcessPath, this.Win32ProcessArguments);
+                    Process.Start(this.Win32ProcessPath, this.Win32ProcessArguments)?.Dispose();
                     return true;
                 }
             }
