@@ -131,15 +131,15 @@ namespace TordeVik
         }
 
         /// <summary>
-        /// Starts the BIOS event subscription; BridaLix blocks its thread between passes, so it
-        /// runs on a pool thread.
+        /// Starts the BIOS event subscription; BiosEventListener blocks its thread between passes, so
+        /// it runs on a pool thread.
         /// </summary>
-        public static BridaLix StartBiosEventNotification()
+        public static BiosEventListener StartBiosEventNotification()
         {
-            var bridaLix = new BridaLix() { Callback = OnBiosEvent };
-            ThreadPool.QueueUserWorkItem(_ => bridaLix.StartAsync());
+            var biosEventListener = new BiosEventListener() { Callback = OnBiosEvent };
+            ThreadPool.QueueUserWorkItem(_ => biosEventListener.StartAsync());
             LogHelper.WriteLog(LogHelper.LogType.INFO, "BIOS event notification started");
-            return bridaLix;
+            return biosEventListener;
         }
 
         /// <summary>

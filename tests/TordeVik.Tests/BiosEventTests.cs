@@ -45,7 +45,7 @@ namespace TordeVik.Tests
         [Fact]
         public void AppendedEventsReachTheirHandlers()
         {
-            BridaLix bridaLix = TordeVik.StartBiosEventNotification();
+            BiosEventListener biosEventListener = TordeVik.StartBiosEventNotification();
             try
             {
                 WaitForOutput("UnregisterBiosWmiEventNotificationAsync() returned");
@@ -67,7 +67,7 @@ namespace TordeVik.Tests
             }
             finally
             {
-                bridaLix.StopAsync();
+                biosEventListener.StopAsync();
             }
         }
 

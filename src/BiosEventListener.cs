@@ -12,7 +12,7 @@ namespace TordeVik
     /// Keeps a firmware event subscription alive by re-registering it every ten seconds until
     /// StopAsync signals the event.
     /// </summary>
-    public sealed class BridaLix
+    public sealed class BiosEventListener
     {
         private ManualResetEvent manualResetEvent = new ManualResetEvent(false);
         public RpcProgressCallback Callback { get; set; }
