@@ -7,6 +7,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using TordeVik.Consts;
 using Utility;
 using Windows.UI.Notifications;
 
@@ -128,7 +129,7 @@ namespace TordeVik
             {
                 // The shell hook is registered only when status byte 0 is 254 or 255. With any
                 // other value, or no returnBytes, neither the hook nor the logon toast is set up.
-                JObject WmiResult = TordeVik.ExecuteWmiCommand(1, 77, 0, null, 4);
+                JObject WmiResult = TordeVik.ExecuteWmiCommand(HPsystemEventUtilityConsts.ReadBiosCommand, 77, 0, null, 4);
                 if (WmiResult["returnBytes"] != null)
                 {
                     byte[] returnBytes = WmiResult["returnBytes"].ToObject<byte[]>();
@@ -192,7 +193,7 @@ namespace TordeVik
 
                 try
                 {
-                    JObject WmiResult = TordeVik.ExecuteWmiCommand(1, 77, 0, null, 4);
+                    JObject WmiResult = TordeVik.ExecuteWmiCommand(HPsystemEventUtilityConsts.ReadBiosCommand, 77, 0, null, 4);
                     byte[] returnBytes = WmiResult["returnBytes"].ToObject<byte[]>();
                     LogHelper.WriteLog(LogHelper.LogType.INFO, "ShowPrivacyCameraLogonToast for status " + returnBytes[0].ToString());
 
@@ -312,7 +313,7 @@ namespace TordeVik
                     if (ExeNameToCheckPrivacyCamera.Contains(exeName) &&
                         !WindowsShowedPrivacyCameraOff.Contains(windowHandle))
                     {
-                        JObject WmiResult = TordeVik.ExecuteWmiCommand(1, 77, 0, null, 4);
+                        JObject WmiResult = TordeVik.ExecuteWmiCommand(HPsystemEventUtilityConsts.ReadBiosCommand, 77, 0, null, 4);
                         byte[] returnBytes = WmiResult["returnBytes"].ToObject<byte[]>();
 
                         // Only execute when status is 255 to avoid "im use" issue in the imaging driver

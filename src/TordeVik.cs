@@ -197,7 +197,7 @@ namespace TordeVik
                 var wmiEvent = new JObject();
                 if (eventId == HPsystemEventUtilityConsts.PrivacyCameraEventId)
                 {
-                    wmiEvent["returnBytes"] = ExecuteWmiCommand(1, 77, 0, null, 4)["returnBytes"];
+                    wmiEvent["returnBytes"] = ExecuteWmiCommand(HPsystemEventUtilityConsts.ReadBiosCommand, 77, 0, null, 4)["returnBytes"];
                 }
                 else
                 {
