@@ -96,26 +96,26 @@ namespace TordeVik
                     WindowHelper.SetAsOsdStyle(WindowHandle);
                     WindowHelper.ShowWindow(WindowHandle, WindowHelper.WindowShowStyle.ShowNormal);
 
-                    int size = 0;
+                    int size;
                     if (primaryScreen.Bounds.Width > primaryScreen.Bounds.Height)
                     {
-                        // Integer arithmetic truncates before the conversion, e.g. a 1920x1080
+                        // Integer arithmetic truncates, e.g. a 1920x1080
                         // landscape screen gives 1080*122/540 = 244 pixels square.
-                        size = Convert.ToInt32(primaryScreen.Bounds.Height * 122 / 540);
+                        size = primaryScreen.Bounds.Height * 122 / 540;
                     }
                     else
                     {
                         // In portrait the width is scaled against 960 instead, e.g. a 1080 wide
                         // screen gives 1080*122/960 = 137 after truncation.
-                        size = Convert.ToInt32(primaryScreen.Bounds.Width * 122 / 960);
+                        size = primaryScreen.Bounds.Width * 122 / 960;
                     }
 
                     // Centre horizontally on the primary screen; the sum of Left and Right keeps
                     // this correct when the primary screen does not start at zero.
-                    int left = Convert.ToInt32((primaryScreen.Bounds.Left + primaryScreen.Bounds.Right) / 2 - size / 2);
+                    int left = (primaryScreen.Bounds.Left + primaryScreen.Bounds.Right) / 2 - size / 2;
                     // The gap below the popup is a tenth of the screen height, e.g. 1080 tall
                     // gives a bottom margin of 108 above the lower edge.
-                    int top = Convert.ToInt32(primaryScreen.Bounds.Bottom - size - primaryScreen.Bounds.Height / 10);
+                    int top = primaryScreen.Bounds.Bottom - size - primaryScreen.Bounds.Height / 10;
 
                     WindowHelper.MoveWindow(WindowHandle, left, top, size, size, true);
 

@@ -326,14 +326,14 @@ namespace TordeVik
                     if (pScreen.Bounds.Width > pScreen.Bounds.Height)
                     {
                         var scale = Convert.ToDouble(pScreen.Bounds.Width) / 1920;
-                        ScreenGrid.Width = Convert.ToDouble(1920) / zoomFactor;
+                        ScreenGrid.Width = 1920 / zoomFactor;
                         ScreenGrid.Height = Convert.ToDouble(pScreen.Bounds.Height) / scale / zoomFactor;
                     }
                     else
                     {
                         var scale = Convert.ToDouble(pScreen.Bounds.Height) / 1920;
                         ScreenGrid.Width = Convert.ToDouble(pScreen.Bounds.Width) / scale / zoomFactor;
-                        ScreenGrid.Height = Convert.ToDouble(1920) / zoomFactor;
+                        ScreenGrid.Height = 1920 / zoomFactor;
                     }
 
                     Utility.WindowHelper.MoveWindow(WindowHandle, pScreen.Bounds.X, pScreen.Bounds.Y, pScreen.Bounds.Width, pScreen.Bounds.Height, true);
@@ -380,30 +380,26 @@ namespace TordeVik
 
             if (!IsApp1Installed)
             {
-                bool temp = false;
                 // The registry is cleared before the local flag, so when the setter recomputes
                 // IsModified, both sides already agree and a missing app does not count as a user
                 // change.
-                HpseuCommon.RegSetting.IsHubsKeyApp1Checked = temp;
-                IsApp1Cheched = temp;
+                HpseuCommon.RegSetting.IsHubsKeyApp1Checked = false;
+                IsApp1Cheched = false;
             }
             if (!IsApp2Installed)
             {
-                bool temp = false;
-                HpseuCommon.RegSetting.IsHubsKeyApp2Checked = temp;
-                IsApp2Cheched = temp;
+                HpseuCommon.RegSetting.IsHubsKeyApp2Checked = false;
+                IsApp2Cheched = false;
             }
             if (!IsApp3Installed)
             {
-                bool temp = false;
-                HpseuCommon.RegSetting.IsHubsKeyApp3Checked = temp;
-                IsApp3Cheched = temp;
+                HpseuCommon.RegSetting.IsHubsKeyApp3Checked = false;
+                IsApp3Cheched = false;
             }
             if (!IsApp4Installed)
             {
-                bool temp = false;
-                HpseuCommon.RegSetting.IsHubsKeyApp4Checked = temp;
-                IsApp4Cheched = temp;
+                HpseuCommon.RegSetting.IsHubsKeyApp4Checked = false;
+                IsApp4Cheched = false;
             }
 
         }
