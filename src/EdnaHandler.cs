@@ -66,9 +66,7 @@ namespace TordeVik
 
         static void CallBackFunction(int nValue1, int nValue2)
         {
-            var isLogon = TordeVik.isLogon;
-
-            if (!isLogon)
+            if (!TordeVik.isLogon)
             {
                 return;
             }
@@ -102,11 +100,11 @@ namespace TordeVik
                             break;
                         case 0xde: //Edna dot button short pressed
                             OsdHubsKey.SingleInstance?.ShowOnDisplay(false);
-                            LogHelper.WriteLog(LogHelper.LogType.INFO, $"Hotkey event to show Hubs Launcher - short pressed");           
+                            LogHelper.WriteLog(LogHelper.LogType.INFO, "Hotkey event to show Hubs Launcher - short pressed");           
                             break;
                         case 0xdf: // Edna dot button long pressed
                             OsdHubsKey.SingleInstance?.ShowOnDisplay(true);
-                            LogHelper.WriteLog(LogHelper.LogType.INFO, $"Hotkey event to show Hubs Launcher - long pressed");
+                            LogHelper.WriteLog(LogHelper.LogType.INFO, "Hotkey event to show Hubs Launcher - long pressed");
                             break;
                         default:
                             break;

@@ -136,7 +136,7 @@ namespace TordeVik
                     if (returnBytes[0] == 254 ||
                         returnBytes[0] == 255)
                     {
-                        LogHelper.WriteLog(LogHelper.LogType.INFO, $"Supported privacy camera (status is {returnBytes[0].ToString()}), start shell hook");
+                        LogHelper.WriteLog(LogHelper.LogType.INFO, $"Supported privacy camera (status is {returnBytes[0]}), start shell hook");
                         // The message id must be stored before the hook window is registered,
                         // because WndProc compares every message against it.
                         shellHookMessage = RegisterWindowMessage("SHELLHOOK");
@@ -150,7 +150,7 @@ namespace TordeVik
                 }
 
             }
-            catch (Exception ex) { Utility.LogHelper.WriteLog(Utility.LogHelper.LogType.ERROR, $"PrivacyCameraNotificationSetup with exception " + ex); }
+            catch (Exception ex) { Utility.LogHelper.WriteLog(Utility.LogHelper.LogType.ERROR, "PrivacyCameraNotificationSetup with exception " + ex); }
         }
 
         private bool IsShowPrivacyCameraNotification()
@@ -170,7 +170,7 @@ namespace TordeVik
                     return true;
                 }
             }
-            catch (Exception ex) { Utility.LogHelper.WriteLog(Utility.LogHelper.LogType.ERROR, $"IsShowPrivacyCameraNotification with exception " + ex); }
+            catch (Exception ex) { Utility.LogHelper.WriteLog(Utility.LogHelper.LogType.ERROR, "IsShowPrivacyCameraNotification with exception " + ex); }
 
             return false;
         }
@@ -216,7 +216,7 @@ namespace TordeVik
                         callbackDismissed: PrivacyCameraLogonToastCallback_Dismissed);
                     }
                 }
-                catch (Exception ex) { Utility.LogHelper.WriteLog(Utility.LogHelper.LogType.INFO, $"ShowPrivacyCameraLogonToast with exception: " + ex); }
+                catch (Exception ex) { Utility.LogHelper.WriteLog(Utility.LogHelper.LogType.INFO, "ShowPrivacyCameraLogonToast with exception: " + ex); }
             })
             { IsBackground = true }.Start();
         }
@@ -227,7 +227,7 @@ namespace TordeVik
             {
                 LogHelper.WriteLog(LogHelper.LogType.INFO, "PrivacyCameraLogonToastCallback_Dismissed");
             }
-            catch (Exception ex) { Utility.LogHelper.WriteLog(Utility.LogHelper.LogType.INFO, $"PrivacyCameraLogonToastCallback_Dismissed with exception: " + ex); }
+            catch (Exception ex) { Utility.LogHelper.WriteLog(Utility.LogHelper.LogType.INFO, "PrivacyCameraLogonToastCallback_Dismissed with exception: " + ex); }
         }
 
         private void PrivacyCameraLogonToastCallback_Activated(ToastNotification sender, object args)
@@ -247,7 +247,7 @@ namespace TordeVik
                     HpseuCommon.RegSetting.IsShowPrivacyCameraLogonToast = false;
                 }
             }
-            catch (Exception ex) { Utility.LogHelper.WriteLog(Utility.LogHelper.LogType.INFO, $"PrivacyCameraLogonToastCallback_Activated with exception: " + ex); }
+            catch (Exception ex) { Utility.LogHelper.WriteLog(Utility.LogHelper.LogType.INFO, "PrivacyCameraLogonToastCallback_Activated with exception: " + ex); }
         }
 
         protected override void WndProc(ref Message m)
@@ -256,10 +256,9 @@ namespace TordeVik
             {
                 if (m.Msg == shellHookMessage)
                 {
-                    ShellHook.ShellEvents ShellEvent = ShellHook.ShellEvents.Unknown;
                     // For shell hook messages, wParam carries the event code and lParam the window
                     // handle.
-                    ShellEvent = (ShellHook.ShellEvents)(int)m.WParam;
+                    ShellHook.ShellEvents ShellEvent = (ShellHook.ShellEvents)(int)m.WParam;
 
                     IntPtr windowHandle = m.LParam;
 

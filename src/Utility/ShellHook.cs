@@ -10,7 +10,6 @@ namespace Utility
         /// </summary>
         public enum ShellEvents
         {
-            Unknown = 0,
             HSHELL_WINDOWDESTROYED = 2,
             HSHELL_WINDOWACTIVATED = 4,
             HSHELL_RUDEAPPACTIVATED = 0x8004
