@@ -34,7 +34,7 @@ namespace TordeVik
                     try
                     {
 
-                        System.Console.WriteLine(string.Format("Try to register event notification"));
+                        System.Console.WriteLine("Try to register event notification");
                         // Unregistering first keeps repeated passes from stacking registrations of
                         // the same callback.
                         result = await Hp.Bridge.Client.SDKs.WMISDK.WMIHelper.UnregisterBiosWmiEventNotificationAsync(0);

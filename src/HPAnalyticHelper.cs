@@ -78,7 +78,7 @@ namespace TordeVik
                 {
                     _userAnalyticsSession = null;
 
-                    LogHelper.WriteLog(LogHelper.LogType.INFO, $"_userAnalyticsSession is null");
+                    LogHelper.WriteLog(LogHelper.LogType.INFO, "_userAnalyticsSession is null");
                 }
             }
             catch (Exception ex)

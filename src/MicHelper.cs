@@ -150,7 +150,7 @@ namespace TordeVik
                 }
                 else
                 {
-                    System.Console.WriteLine(string.Format("Mic device is null, retrying"));
+                    System.Console.WriteLine("Mic device is null, retrying");
                 }
 
                 ++currentTimes;
@@ -165,7 +165,7 @@ namespace TordeVik
             }
             else
             {
-                System.Console.WriteLine(String.Format("Cannot find mic device."));
+                System.Console.WriteLine("Cannot find mic device.");
                 return null;
             }
             }
