@@ -8,7 +8,7 @@ namespace TordeVik
 {
     static class EdnaHandler
     {
-        static bool? _isEnda = null;
+        static bool? _isEdna = null;
         static bool IsStart;
         internal static int lastKeyboardState = 0;
         [DllImport("Ednakb.dll", CharSet = CharSet.Unicode, CallingConvention = CallingConvention.Cdecl)]
@@ -19,17 +19,17 @@ namespace TordeVik
         {
             get
             {
-                if (_isEnda is null)
+                if (_isEdna is null)
                 {
                     try
                     {
                         if (HpseuCommon.HpSystemInfoWin32.BaseBoardProduct == "8A6E" || File.Exists(@"C:\EdnaDebug.tag"))
                         {
-                            _isEnda = true;
+                            _isEdna = true;
                         }
                         else
                         {
-                            _isEnda = false;
+                            _isEdna = false;
                         }
                     }
                     catch
@@ -37,7 +37,7 @@ namespace TordeVik
 
                     }
                 }
-                return (bool)_isEnda;
+                return (bool)_isEdna;
             }
         }
 

@@ -28,7 +28,7 @@ namespace TordeVik
         /// 2. AD2F1837.HPPrivacySettings_0.16.100.0_x64__v10z8vjag6ke6 AD2F1837.HPPrivacySettings
         /// Or go to microsoft store.
         /// </summary>
-        public static void LaunchchHpPrivacySettings()
+        public static void LaunchHpPrivacySettings()
         {
             try
             {

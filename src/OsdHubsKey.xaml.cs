@@ -517,7 +517,7 @@ namespace TordeVik
 
         private void LaunchPrivacySettings(object sender, MouseButtonEventArgs e)
         {
-            HPAnalyticHelper.LaunchchHpPrivacySettings();
+            HPAnalyticHelper.LaunchHpPrivacySettings();
         }
     }
 }
