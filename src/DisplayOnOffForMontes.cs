@@ -88,21 +88,21 @@ namespace TordeVik
                 return;
             }
 
-            bool isExternalPluged = true;
+            bool isDisplayOn = true;
 
             try
             {
                 if (Utility.DisplayHelper.GetCurrentDisplayTopologyId() == Utility.DisplayHelper.DISPLAYCONFIG_TOPOLOGY_ID.DISPLAYCONFIG_TOPOLOGY_EXTERNAL)
                 {
-                    isExternalPluged = false;
+                    isDisplayOn = false;
                 }
 
-                Utility.LogHelper.WriteLog(Utility.LogHelper.LogType.INFO, $"Set Montes Display {(isExternalPluged ? "ON" : "OFF")} on {callerMemberName}");
-                TordeVik.ExecuteWmiCommand(131081, 5, 4, new byte[4] { isExternalPluged ? (byte)100 : (byte)10, 0, 0, 0}, 0);
+                Utility.LogHelper.WriteLog(Utility.LogHelper.LogType.INFO, $"Set Montes Display {(isDisplayOn ? "ON" : "OFF")} on {callerMemberName}");
+                TordeVik.ExecuteWmiCommand(131081, 5, 4, new byte[4] { isDisplayOn ? (byte)100 : (byte)10, 0, 0, 0}, 0);
             }
             catch (Exception ex)
             {
-                Utility.LogHelper.WriteLog(Utility.LogHelper.LogType.INFO, $"Set Montes Display {(isExternalPluged ? "ON" : "OFF")} on {callerMemberName} with exception: + {ex}");
+                Utility.LogHelper.WriteLog(Utility.LogHelper.LogType.INFO, $"Set Montes Display {(isDisplayOn ? "ON" : "OFF")} on {callerMemberName} with exception: {ex}");
             }
         }
     }
