@@ -99,8 +99,8 @@ namespace TordeVik
                     int size;
                     if (primaryScreen.Bounds.Width > primaryScreen.Bounds.Height)
                     {
-                        // Integer arithmetic truncates, e.g. a 1920x1080
-                        // landscape screen gives 1080*122/540 = 244 pixels square.
+                        // Integer arithmetic truncates, e.g. a 1920x1080 landscape screen gives
+                        // 1080*122/540 = 244 pixels square.
                         size = primaryScreen.Bounds.Height * 122 / 540;
                     }
                     else
